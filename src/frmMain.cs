@@ -76,6 +76,9 @@ namespace RsnKChk
             // Required for Windows Form Designer support
             //
             InitializeComponent();
+            // Under mono, the caption that Text gives this form without a control box is taken
+            // out of its client area when the window is made; setting the size again keeps it.
+            this.ClientSize = this.ClientSize;
         }
 
         /// <summary>
