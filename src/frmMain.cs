@@ -415,7 +415,7 @@ namespace RsnKChk
                 //
                 Application.DoEvents();
                 //フォルダ名を取得
-                strPath = strDir.Split('\\');
+                strPath = strDir.Split('\\', '/');
                 // The folder's own name is the city code. Only names of exactly five characters
                 // that pass IsNumeric are processed. Other folders are skipped with no log, but
                 // still advance the progress bar. Because IsNumeric uses Char.IsNumber, a name of
@@ -1188,6 +1188,7 @@ namespace RsnKChk
             strFile = string.Format("{0}.SHP", strName);
 
             //図形ﾌｧｲﾙのｵｰﾌﾟﾝ
+            strPath = string.Format("{0}\\{1}.SHP", strFolder, strName);
             clsShape = new MapShape.AmShape();
             try
             {

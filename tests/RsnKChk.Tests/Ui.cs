@@ -57,6 +57,38 @@ namespace RsnKChk.Tests
             }
         }
 
+        /// <summary>
+        /// Opens the window, picks root in the folder dialog, lets setup tick its check boxes and
+        /// presses 開始, answering each message box with answer (Yes when null); returns the
+        /// messages shown.
+        /// </summary>
+        public static List<string> CheckRun(string root, Func<string, string> answer = null, Action<frmMain> setup = null)
+        {
+            List<string> messages = null;
+            Run(() =>
+            {
+                using (Ui ui = new Ui(answer ?? (text => "Yes")))
+                using (frmMain form = new frmMain())
+                {
+                    ui.PickFolder = root;
+                    form.Show();
+                    Click(form, "btnSelectRootFolder");
+                    if (setup != null)
+                    {
+                        setup(form);
+                    }
+                    Click(form, "btnStart");
+                    messages = ui.Messages;
+                }
+            });
+            return messages;
+        }
+
+        public static void Tick(Form form, string name)
+        {
+            Get<CheckBox>(form, name).Checked = true;
+        }
+
         public static T Get<T>(Form form, string name) where T : Control
         {
             return (T)form.Controls.Find(name, true)[0];
