@@ -47,6 +47,10 @@ namespace RsnKChk
         /// _Kernel checkers test.
         /// </summary>
         private int m_Jiten;
+        /// <summary>
+        /// Set when the program is started with /kernel: 開始 then runs CheckStart_Kernel.
+        /// </summary>
+        private bool m_bKernel;
 
         private System.Windows.Forms.Button btnStart;
         private System.Windows.Forms.Button btnClose;
@@ -79,6 +83,19 @@ namespace RsnKChk
             // Under mono, the caption that Text gives this form without a control box is taken
             // out of its client area when the window is made; setting the size again keeps it.
             this.ClientSize = this.ClientSize;
+        }
+
+        /// <summary>
+        /// With bKernel, the window shows the time points of the batch check in place of the two
+        /// check boxes, which the batch check does not read.
+        /// </summary>
+        public frmMain(bool bKernel)
+            : this()
+        {
+            m_bKernel = bKernel;
+            grpJiten.Visible = bKernel;
+            chkLogFile.Visible = !bKernel;
+            chkRepair.Visible = !bKernel;
         }
 
         /// <summary>
@@ -286,11 +303,11 @@ namespace RsnKChk
         /// The main entry point for the application.
         /// </summary>
         [STAThread]
-        static void Main()
+        static void Main(string[] args)
         {
             // The [STAThread] attribute above is required, because FolderBrowserDialog needs a
-            // single-threaded apartment.
-            Application.Run(new frmMain());
+            // single-threaded apartment. The switch /kernel starts the batch check.
+            Application.Run(new frmMain(Array.IndexOf(args, "/kernel") >= 0));
         }
 
 
@@ -339,7 +356,14 @@ namespace RsnKChk
                 }
 
                 //チェック開始
-                CheckStart();
+                if (m_bKernel)
+                {
+                    CheckStart_Kernel();
+                }
+                else
+                {
+                    CheckStart();
+                }
             }
             catch (Exception ex)
             {
@@ -3499,6 +3523,12 @@ namespace RsnKChk
                         swCountLogStream.WriteLine(strWork);
                         swCountLogStream.Flush();
                     }
+                }
+
+                // Yes at a cancel prompt ends the whole run, not just this prefecture.
+                if (bCancel)
+                {
+                    break;
                 }
             }
 

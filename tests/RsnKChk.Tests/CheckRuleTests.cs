@@ -21,7 +21,7 @@ namespace RsnKChk.Tests
             using (Tree tree = new Tree())
             {
                 tree.Register("01", 13101, 0);
-                string dir = CheckRunTests.City(tree, "13101", false);
+                string dir = CheckRunTests.City(tree.Root, "13101", false);
                 File.Delete(Path.Combine(dir, "ROSN_LIN.SHX"));
                 File.Delete(Path.Combine(dir, "ROSN_LIN.DBF"));
                 File.Delete(Path.Combine(dir, "ROSN_SYM.SHP"));
@@ -37,7 +37,7 @@ namespace RsnKChk.Tests
             using (Tree tree = new Tree())
             {
                 tree.Register("01", 13101, 0);
-                string dir = CheckRunTests.City(tree, "13101", false);
+                string dir = CheckRunTests.City(tree.Root, "13101", false);
                 Tree.Shapes(dir, "ROSN_LIN", 1, 5000, 5000, 1);
                 Tree.Shapes(dir, "ROSN_SYM", 3, 5000, 5000, 1);
                 Tree.Shapes(dir, "JYOU_LIN", 1, 5000, 5000, 1);
@@ -57,7 +57,7 @@ namespace RsnKChk.Tests
             using (Tree tree = new Tree())
             {
                 tree.Register("01", 13101, 0);
-                string dir = CheckRunTests.City(tree, "13101", false);
+                string dir = CheckRunTests.City(tree.Root, "13101", false);
                 Tree.Shapes(dir, "ROSN_LIN", 3, 20000, 5000, 1);
                 Tree.Shapes(dir, "ROSN_SYM", 1, -1000, 5000, 1);
                 Tree.Shapes(dir, "ROSN_ANN", 1, -999.5, 5000, 1);
@@ -79,9 +79,9 @@ namespace RsnKChk.Tests
                 tree.Register("01", 13900, 13102);
                 tree.Register("02", 13950, 13103);
                 tree.Register("02", 13103, 0, Far, Far, Far + 1000000, Far + 1000000);
-                string newest = CheckRunTests.City(tree, "13101", false);
-                string merged = CheckRunTests.City(tree, "13102", false);
-                string codeFirst = CheckRunTests.City(tree, "13103", false);
+                string newest = CheckRunTests.City(tree.Root, "13101", false);
+                string merged = CheckRunTests.City(tree.Root, "13102", false);
+                string codeFirst = CheckRunTests.City(tree.Root, "13103", false);
                 Ui.CheckRun(tree.Root);
                 Assert.Equal(new[] { NoError }, Section(newest, "-路線価線-"));
                 Assert.Equal(new[] { NoError }, Section(merged, "-路線価線-"));
@@ -95,7 +95,7 @@ namespace RsnKChk.Tests
             using (Tree tree = new Tree())
             {
                 tree.Register("01", 13101, 0);
-                string dir = CheckRunTests.City(tree, "13101", false);
+                string dir = CheckRunTests.City(tree.Root, "13101", false);
                 Tree.Layer(dir, "ROSN_ANN", 1, 5000, 5000,
                     new[] { "ROSEN_N", "ANG#", "POINT#", "ROSEN_K#", "GAIRO_F#", "YOUTO#", "JITEN_1#", "JITEN_2#", "JITEN_3#" },
                     new[] { "A1", "359.9", "9", "12500", "2", "419", "1", "0.95", "0.95" },
@@ -131,7 +131,7 @@ namespace RsnKChk.Tests
             using (Tree tree = new Tree())
             {
                 tree.Register("01", 13101, 0);
-                string dir = CheckRunTests.City(tree, "13101", false);
+                string dir = CheckRunTests.City(tree.Root, "13101", false);
                 Tree.Layer(dir, "HYOJ_ANN", 1, 5000, 5000,
                     new[] { "HYOTK_N#", "ANG#", "POINT#", "HYOTA_K#", "SYOZAI", "HYOTK_F#", "YOUTO#", "JITEN_1#", "JITEN_2#", "JITEN_3#" },
                     new[] { "1", "0", "1", "30000", "本町", "1", "400", "0.9", "0.9", "0.8" },
@@ -164,7 +164,7 @@ namespace RsnKChk.Tests
             {
                 tree.Register("01", 13101, 0);
                 tree.Register("01", 13102, 0);
-                string dir = CheckRunTests.City(tree, "13101", false);
+                string dir = CheckRunTests.City(tree.Root, "13101", false);
                 Tree.Layer(dir, "JYOU_ANN", 1, 5000, 5000,
                     new[] { "JKONO", "YOUTO#", "ANG#", "POINT#", "JITEN_1#", "JITEN_2#", "JITEN_3#" },
                     new[] { "J1", "401", "0", "5", "1", "1", "1" },
@@ -173,7 +173,7 @@ namespace RsnKChk.Tests
                     new[] { "J4", "420", "0", "5", "0.8", "0.9", "2" });
                 Tree.Layer(dir, "JYOU_LIN", 5, 5000, 5000, new[] { "JKONO", "YOUTO" },
                     new[] { "J1", "401" }, new[] { "J2", "4O1" }, new[] { "J3", "" }, new[] { "J4", "99999" });
-                string other = CheckRunTests.City(tree, "13102", false);
+                string other = CheckRunTests.City(tree.Root, "13102", false);
                 Tree.Layer(other, "JYOU_LIN", 5, 5000, 5000, new[] { "JKONO" }, new[] { "J1" });
                 Tree.Layer(other, "JYOU_ANN", 1, 5000, 5000, new[] { "YOUTO" }, new[] { "401" });
                 Ui.CheckRun(tree.Root);

@@ -15,9 +15,9 @@ namespace RsnKChk.Tests
         /// All seven layers of a city. Each first row is valid; with findings, each layer gets a
         /// second row that breaks its rules.
         /// </summary>
-        internal static string City(Tree tree, string code, bool findings)
+        internal static string City(string parent, string code, bool findings)
         {
-            string dir = Directory.CreateDirectory(Path.Combine(tree.Root, code)).FullName;
+            string dir = Directory.CreateDirectory(Path.Combine(parent, code)).FullName;
             Layer(dir, "ROSN_LIN", 3, findings, new[] { "ROSEN_N", "ROSEN_K#", "GAIRO_F#", "YOUTO#" },
                 new[] { "A1", "12500", "1", "401" }, new[] { "A2", "0", "3", "420" });
             Layer(dir, "ROSN_SYM", 1, findings, new[] { "ROSEN_N", "ANG#" },
@@ -74,8 +74,8 @@ namespace RsnKChk.Tests
             {
                 tree.Register("01", 13101, 0);
                 tree.Register("02", 13102, 0);
-                string bad = City(tree, "13101", true);
-                string good = City(tree, "13102", false);
+                string bad = City(tree.Root, "13101", true);
+                string good = City(tree.Root, "13102", false);
                 string unknown = Directory.CreateDirectory(Path.Combine(tree.Root, "13199")).FullName;
                 string other = Directory.CreateDirectory(Path.Combine(tree.Root, "data1")).FullName;
 
@@ -127,7 +127,7 @@ namespace RsnKChk.Tests
         {
             using (Tree tree = new Tree())
             {
-                string bad = City(tree, "13101", true);
+                string bad = City(tree.Root, "13101", true);
                 Assert.Equal(new[] { Start, "選択されたドライブにはファイル「RosenH12.mdb」が存在しません。" }, Ui.CheckRun(tree.Root));
                 Assert.False(File.Exists(Path.Combine(bad, "13101.log")));
             }
@@ -159,7 +159,7 @@ namespace RsnKChk.Tests
         }
 
         /// <summary>Presses 中止 while the first layer is being checked.</summary>
-        private static void CancelAtFirstLayer(frmMain form)
+        internal static void CancelAtFirstLayer(frmMain form)
         {
             Label info = Ui.Get<Label>(form, "lblInfo1");
             info.TextChanged += (sender, e) =>
@@ -177,7 +177,7 @@ namespace RsnKChk.Tests
             using (Tree tree = new Tree())
             {
                 tree.Register("01", 13101, 0);
-                string bad = City(tree, "13101", true);
+                string bad = City(tree.Root, "13101", true);
                 Ui.Run(() =>
                 {
                     using (Ui ui = new Ui(text => "Yes"))

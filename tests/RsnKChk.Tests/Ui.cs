@@ -60,15 +60,15 @@ namespace RsnKChk.Tests
         /// <summary>
         /// Opens the window, picks root in the folder dialog, lets setup tick its check boxes and
         /// presses 開始, answering each message box with answer (Yes when null); returns the
-        /// messages shown.
+        /// messages shown. With kernel, the window is the one started with /kernel.
         /// </summary>
-        public static List<string> CheckRun(string root, Func<string, string> answer = null, Action<frmMain> setup = null)
+        public static List<string> CheckRun(string root, Func<string, string> answer = null, Action<frmMain> setup = null, bool kernel = false)
         {
             List<string> messages = null;
             Run(() =>
             {
                 using (Ui ui = new Ui(answer ?? (text => "Yes")))
-                using (frmMain form = new frmMain())
+                using (frmMain form = new frmMain(kernel))
                 {
                     ui.PickFolder = root;
                     form.Show();
