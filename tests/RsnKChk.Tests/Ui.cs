@@ -27,7 +27,7 @@ namespace RsnKChk.Tests
         {
             m_answer = answer;
             m_timer.Interval = 20;
-            m_timer.Tick += Tick;
+            m_timer.Tick += OnTimer;
             m_timer.Start();
         }
 
@@ -99,7 +99,7 @@ namespace RsnKChk.Tests
             Get<Button>(form, name).PerformClick();
         }
 
-        private void Tick(object sender, EventArgs e)
+        private void OnTimer(object sender, EventArgs e)
         {
             foreach (Form form in new ArrayList(Application.OpenForms))
             {
