@@ -3207,8 +3207,8 @@ namespace RsnKChk
         private bool IsCancel()
         {
             // Called between files. The Cancel button only raises m_bCancel, and the question is
-            // asked here. Answering No leaves the flag set, so the same question comes back at the
-            // next checkpoint. Answering Yes restores the idle buttons here, and that is why the
+            // asked here. Answering No lowers the flag, so only a later press asks again.
+            // Answering Yes restores the idle buttons here, and that is why the
             // callers' cancel paths reset only the label and the bar.
             string strMsg = null;
             DialogResult retDB = DialogResult.None;
@@ -3232,6 +3232,7 @@ namespace RsnKChk
                 return true;
             }
 
+            m_bCancel = false;
             return false;
         }
 

@@ -197,7 +197,7 @@ namespace RsnKChk.Tests
 
                 var messages = Ui.CheckRun(tree.Root, text => text == "中止しますか？" ? "No" : "Yes", CancelAtFirstLayer);
                 Assert.Equal(Start, messages.First());
-                Assert.Contains("中止しますか？", messages);
+                Assert.Single(messages, "中止しますか？");
                 Assert.Equal("終了しました。", messages.Last());
                 Assert.Equal(Findings, Log(bad));
             }
