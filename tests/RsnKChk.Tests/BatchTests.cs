@@ -10,7 +10,6 @@ namespace RsnKChk.Tests
     /// <summary>The batch check of the window started with /kernel.</summary>
     public class BatchTests : IDisposable
     {
-        private const string Start = "ﾁｪｯｸﾌﾟﾛｸﾞﾗﾑを開始します。よろしいですか(Y/N)";
         private const string Tokyo = "13101,東京都,千代田区,";
         private readonly Tree m_tree = new Tree();
         private readonly string m_cityDb;
@@ -76,7 +75,7 @@ namespace RsnKChk.Tests
                 Assert.False(Ui.Get<CheckBox>(form, "chkRepair").Visible);
             }, true);
 
-            Assert.Equal(new[] { Start, "終了しました。" }, messages);
+            Assert.Equal(new[] { CheckRunTests.Start, "終了しました。" }, messages);
             Assert.Equal(new[]
             {
                 "市区町村コード,都道府県名,市区町村名,エラー検出件数,エラー自動修正件数,エラー検出件数(実数),エラー自動修正件数(実数)",
@@ -153,7 +152,7 @@ namespace RsnKChk.Tests
             Layer(Directory.CreateDirectory(Path.Combine(m_tree.Root, "東京都", "13101")).FullName, new[] { "A1", "1", "1", "1" });
             Layer(Directory.CreateDirectory(Path.Combine(m_tree.Root, "北海道", "01202")).FullName, new[] { "A1", "1", "1", "1" });
             var messages = Ui.CheckRun(m_tree.Root, null, CheckRunTests.CancelAtFirstLayer, true);
-            Assert.Equal(new[] { Start, "中止しますか？", "中止しました。" }, messages);
+            Assert.Equal(new[] { CheckRunTests.Start, "中止しますか？", "中止しました。" }, messages);
             Assert.Single(Csv("エラー件数.csv"));
         }
     }

@@ -7,8 +7,6 @@ namespace RsnKChk.Tests
     /// <summary>The rules the check run rests on, read from the logs it writes.</summary>
     public class CheckRuleTests
     {
-        private const string NoError = "ｴﾗｰはありませんでした。";
-
         private static string[] Section(string dir, string header)
         {
             return CheckRunTests.Log(dir).SkipWhile(line => line != header).Skip(1)
@@ -64,7 +62,7 @@ namespace RsnKChk.Tests
                 Ui.CheckRun(tree.Root);
                 Assert.Equal(new[] { "ROSN_LIN.SHPファイルは市町村領域に収まっていません。" }, Section(dir, "-路線価線-"));
                 Assert.Equal(new[] { "ROSN_SYM.SHPファイルは市町村領域に収まっていません。" }, Section(dir, "-路線価矢印-"));
-                Assert.Equal(new[] { NoError }, Section(dir, "-路線価番号-"));
+                Assert.Equal(new[] { CheckRunTests.NoError }, Section(dir, "-路線価番号-"));
             }
         }
 
@@ -83,8 +81,8 @@ namespace RsnKChk.Tests
                 string merged = CheckRunTests.City(tree.Root, "13102", false);
                 string codeFirst = CheckRunTests.City(tree.Root, "13103", false);
                 Ui.CheckRun(tree.Root);
-                Assert.Equal(new[] { NoError }, Section(newest, "-路線価線-"));
-                Assert.Equal(new[] { NoError }, Section(merged, "-路線価線-"));
+                Assert.Equal(new[] { CheckRunTests.NoError }, Section(newest, "-路線価線-"));
+                Assert.Equal(new[] { CheckRunTests.NoError }, Section(merged, "-路線価線-"));
                 Assert.Equal(new[] { "ROSN_LIN.SHPファイルは市町村領域に収まっていません。" }, Section(codeFirst, "-路線価線-"));
             }
         }

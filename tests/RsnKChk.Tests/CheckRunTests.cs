@@ -8,8 +8,8 @@ namespace RsnKChk.Tests
     /// <summary>The window's jobs: pick the folder, the check run (開始), cancel and close.</summary>
     public class CheckRunTests
     {
-        private const string Start = "ﾁｪｯｸﾌﾟﾛｸﾞﾗﾑを開始します。よろしいですか(Y/N)";
-        private const string NoError = "ｴﾗｰはありませんでした。";
+        internal const string Start = "ﾁｪｯｸﾌﾟﾛｸﾞﾗﾑを開始します。よろしいですか(Y/N)";
+        internal const string NoError = "ｴﾗｰはありませんでした。";
 
         /// <summary>
         /// All seven layers of a city. Each first row is valid; with findings, each layer gets a

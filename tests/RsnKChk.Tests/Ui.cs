@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
 using System.Runtime.ExceptionServices;
 using System.Threading;
 using System.Windows.Forms;
@@ -110,7 +109,7 @@ namespace RsnKChk.Tests
                 string button;
                 if (form.GetType().Name == "MessageBoxForm")
                 {
-                    string text = (string)Field(form, "msgbox_text");
+                    string text = (string)Tree.Field(form, "msgbox_text");
                     Messages.Add(text);
                     button = m_answer(text);
                 }
@@ -118,7 +117,7 @@ namespace RsnKChk.Tests
                 {
                     if (PickFolder != null)
                     {
-                        ((FolderBrowserDialog)Field(form, "owner")).SelectedPath = PickFolder;
+                        ((FolderBrowserDialog)Tree.Field(form, "owner")).SelectedPath = PickFolder;
                     }
                     button = PickFolder != null ? "OK" : "Cancel";
                 }
@@ -136,11 +135,6 @@ namespace RsnKChk.Tests
                     }
                 }
             }
-        }
-
-        private static object Field(Form form, string name)
-        {
-            return form.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
         }
 
         public void Dispose()
