@@ -340,8 +340,9 @@ namespace RsnKChk
         //	開始ボタンのイベント
         private void btnStart_Click(object sender, System.EventArgs e)
         {
-            // Any exception that escapes CheckStart ends up in the catch below as a message box.
-            // Examples are a cast failure inside IsConvert3 or an unreadable check folder.
+            // Any exception that escapes CheckStart ends up in the catch below as a message box,
+            // and the idle buttons come back. Examples are a cast failure inside IsConvert3 or an
+            // unreadable check folder.
             string strMsg = null;
             DialogResult retDB = DialogResult.None;
 
@@ -369,6 +370,14 @@ namespace RsnKChk
             {
                 MessageBox.Show(ex.Message, APP_NAME, MessageBoxButtons.OK,
                     MessageBoxIcon.Stop);
+                //	ウィンドウの編集ボタンを押した時の設定
+                chkLogFile.Enabled = true;
+                btnStart.Visible = true;
+                btnClose.Visible = true;
+                cmdCancel.Visible = false;
+                m_bCancel = true;
+                lblInfo1.Text = "";
+                progressBar1.Value = 0;
             }
         }
 

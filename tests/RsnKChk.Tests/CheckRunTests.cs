@@ -134,6 +134,31 @@ namespace RsnKChk.Tests
         }
 
         [Fact]
+        public void AnErrorInTheRunBringsBackStartAndClose()
+        {
+            using (Tree tree = new Tree())
+            {
+                tree.Register("01", 13101, 0);
+                Ui.Run(() =>
+                {
+                    using (Ui ui = new Ui(text => "Yes"))
+                    using (frmMain form = new frmMain())
+                    {
+                        ui.PickFolder = tree.Root;
+                        form.Show();
+                        Ui.Click(form, "btnSelectRootFolder");
+                        Directory.Delete(tree.Root);
+                        Ui.Click(form, "btnStart");
+                        Assert.Equal(2, ui.Messages.Count);
+                        Assert.True(Ui.Get<Button>(form, "btnStart").Visible);
+                        Assert.True(Ui.Get<Button>(form, "btnClose").Visible);
+                        Assert.False(Ui.Get<Button>(form, "cmdCancel").Visible);
+                    }
+                });
+            }
+        }
+
+        [Fact]
         public void FolderDialogOkSetsTheFolderAndCancelKeepsIt()
         {
             using (Tree tree = new Tree())
