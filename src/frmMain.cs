@@ -3254,8 +3254,9 @@ namespace RsnKChk
         {
             // GetPrivateProfileString is given a bare file name, so Windows looks for ROSEN.ini in
             // the Windows directory, not in the program folder. The empty default makes a missing
-            // file, section or key read as an empty string.
-            IntPtr retIP = Marshal.AllocHGlobal(256);
+            // file, section or key read as an empty string. The size 256 counts characters, so
+            // the buffer is 256 characters of the width CharSet.Auto marshals.
+            IntPtr retIP = Marshal.AllocHGlobal(256 * Marshal.SystemDefaultCharSize);
 
             GetPrivateProfileString("SET", "Path", "", retIP, 256, RSN_INI);
 
