@@ -763,6 +763,13 @@ namespace RsnKChk
                 }
             }
 
+            // A cancel leaves the loop with the city's log still open.
+            if (sw != null)
+            {
+                sw.Close();
+                fs.Close();
+            }
+
             dt.Dispose();
 
             // On cancel, IsCancel has already restored the buttons, so only the label and the bar
