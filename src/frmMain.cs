@@ -1517,7 +1517,7 @@ namespace RsnKChk
         /// <param name="nBottom"></param>
         private void CheckRosenSymbol(string strFolder, string strCode, string strLogFile, int nLeft, int nTop, int nRight, int nBottom)
         {
-            // Same sequence as CheckRosenLine, applied to the ROSN_SYM files.
+            // Same sequence as CheckRosenLine, applied to the ROSN_SYM files, which hold points.
             string strPath;
             string strFile;
             FileStream fs = null;
@@ -1525,7 +1525,7 @@ namespace RsnKChk
             bool bPath = false;
             MapShape.AmShape clsShape = null;
             DataTable dt = null;
-            MapShape.ShapePolyLines clsPolyLines = null;
+            MapShape.ShapePoints clsPoints = null;
 
             //ﾌｧｲﾙをｵｰﾌﾟﾝする
             fs = new FileStream(strLogFile,
@@ -1606,7 +1606,7 @@ namespace RsnKChk
                 return;
             }
 
-            if (clsShape.ShapeType != MapShape.AmConstantKind.shpPolyLine && clsShape.ShapeType != MapShape.AmConstantKind.shpNull)
+            if (clsShape.ShapeType != MapShape.AmConstantKind.shpPoint && clsShape.ShapeType != MapShape.AmConstantKind.shpNull)
             {
                 WriteLineLog(sw, "{0}ファイルはシェープの種類がポイントではありません。", strFile);
                 sw.Flush();
@@ -1617,8 +1617,8 @@ namespace RsnKChk
                 return;
             }
 
-            clsPolyLines = clsShape.ShapePolyLines;
-            if (clsPolyLines.ShapePolyLinesData.Count != dt.Rows.Count)
+            clsPoints = clsShape.ShapePoints;
+            if (clsPoints.ShapePointsData.Count != dt.Rows.Count)
             {
                 WriteLineLog(sw, "{0}ファイルは図形と属性のレコード数が一致しません。", strFile);
                 sw.Flush();
