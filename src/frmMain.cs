@@ -1446,7 +1446,7 @@ namespace RsnKChk
             }
             catch (Exception)
             {
-                WriteLineLog(sw, "{0}ファイルをオープンできません。", strFile);
+                WriteLineLog(sw, string.Format("{0}ファイルをオープンできません。", strFile));
                 sw.Flush();
                 sw.Close();
                 sw = null;
@@ -1462,7 +1462,7 @@ namespace RsnKChk
             }
             catch (Exception)
             {
-                WriteLineLog(sw, "{0}ファイルの属性を取得できません。", strFile);
+                WriteLineLog(sw, string.Format("{0}ファイルの属性を取得できません。", strFile));
                 sw.Flush();
                 sw.Close();
                 sw = null;
@@ -1473,7 +1473,7 @@ namespace RsnKChk
 
             if (clsShape.ShapeType != MapShape.AmConstantKind.shpPolyLine && clsShape.ShapeType != MapShape.AmConstantKind.shpNull)
             {
-                WriteLineLog(sw, "{0}ファイルはシェープの種類がポリラインではありません。", strFile);
+                WriteLineLog(sw, string.Format("{0}ファイルはシェープの種類がポリラインではありません。", strFile));
                 sw.Flush();
                 sw.Close();
                 sw = null;
@@ -1485,7 +1485,7 @@ namespace RsnKChk
             clsPolyLines = clsShape.ShapePolyLines;
             if (clsPolyLines.ShapePolyLinesData.Count != dt.Rows.Count)
             {
-                WriteLineLog(sw, "{0}ファイルは図形と属性のレコード数が一致しません。", strFile);
+                WriteLineLog(sw, string.Format("{0}ファイルは図形と属性のレコード数が一致しません。", strFile));
                 sw.Flush();
                 sw.Close();
                 sw = null;
@@ -1581,7 +1581,7 @@ namespace RsnKChk
             }
             catch (Exception)
             {
-                WriteLineLog(sw, "{0}ファイルをオープンできません。", strFile);
+                WriteLineLog(sw, string.Format("{0}ファイルをオープンできません。", strFile));
                 sw.Flush();
                 sw.Close();
                 sw = null;
@@ -1597,7 +1597,7 @@ namespace RsnKChk
             }
             catch (Exception)
             {
-                WriteLineLog(sw, "{0}ファイルの属性を取得できません。", strFile);
+                WriteLineLog(sw, string.Format("{0}ファイルの属性を取得できません。", strFile));
                 sw.Flush();
                 sw.Close();
                 sw = null;
@@ -1608,7 +1608,7 @@ namespace RsnKChk
 
             if (clsShape.ShapeType != MapShape.AmConstantKind.shpPoint && clsShape.ShapeType != MapShape.AmConstantKind.shpNull)
             {
-                WriteLineLog(sw, "{0}ファイルはシェープの種類がポイントではありません。", strFile);
+                WriteLineLog(sw, string.Format("{0}ファイルはシェープの種類がポイントではありません。", strFile));
                 sw.Flush();
                 sw.Close();
                 sw = null;
@@ -1620,7 +1620,7 @@ namespace RsnKChk
             clsPoints = clsShape.ShapePoints;
             if (clsPoints.ShapePointsData.Count != dt.Rows.Count)
             {
-                WriteLineLog(sw, "{0}ファイルは図形と属性のレコード数が一致しません。", strFile);
+                WriteLineLog(sw, string.Format("{0}ファイルは図形と属性のレコード数が一致しません。", strFile));
                 sw.Flush();
                 sw.Close();
                 sw = null;
@@ -1715,7 +1715,7 @@ namespace RsnKChk
             }
             catch (Exception)
             {
-                WriteLineLog(sw, "{0}ファイルをオープンできません。", strFile);
+                WriteLineLog(sw, string.Format("{0}ファイルをオープンできません。", strFile));
                 sw.Flush();
                 sw.Close();
                 sw = null;
@@ -1731,7 +1731,7 @@ namespace RsnKChk
             }
             catch (Exception)
             {
-                WriteLineLog(sw, "{0}ファイルの属性を取得できません。", strFile);
+                WriteLineLog(sw, string.Format("{0}ファイルの属性を取得できません。", strFile));
                 sw.Flush();
                 sw.Close();
                 sw = null;
@@ -1742,7 +1742,7 @@ namespace RsnKChk
 
             if (clsShape.ShapeType != MapShape.AmConstantKind.shpPolyLine && clsShape.ShapeType != MapShape.AmConstantKind.shpNull)
             {
-                WriteLineLog(sw, "{0}ファイルはシェープの種類がポリラインではありません。", strFile);
+                WriteLineLog(sw, string.Format("{0}ファイルはシェープの種類がポリラインではありません。", strFile));
                 sw.Flush();
                 sw.Close();
                 sw = null;
@@ -1754,7 +1754,7 @@ namespace RsnKChk
             clsPolyLines = clsShape.ShapePolyLines;
             if (clsPolyLines.ShapePolyLinesData.Count != dt.Rows.Count)
             {
-                WriteLineLog(sw, "{0}ファイルは図形と属性のレコード数が一致しません。", strFile);
+                WriteLineLog(sw, string.Format("{0}ファイルは図形と属性のレコード数が一致しません。", strFile));
                 sw.Flush();
                 sw.Close();
                 sw = null;
