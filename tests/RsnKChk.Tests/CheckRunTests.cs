@@ -139,22 +139,8 @@ namespace RsnKChk.Tests
             using (Tree tree = new Tree())
             {
                 tree.Register("01", 13101, 0);
-                Ui.Run(() =>
-                {
-                    using (Ui ui = new Ui(text => "Yes"))
-                    using (frmMain form = new frmMain())
-                    {
-                        ui.PickFolder = tree.Root;
-                        form.Show();
-                        Ui.Click(form, "btnSelectRootFolder");
-                        Directory.Delete(tree.Root);
-                        Ui.Click(form, "btnStart");
-                        Assert.Equal(2, ui.Messages.Count);
-                        Assert.True(Ui.Get<Button>(form, "btnStart").Visible);
-                        Assert.True(Ui.Get<Button>(form, "btnClose").Visible);
-                        Assert.False(Ui.Get<Button>(form, "cmdCancel").Visible);
-                    }
-                });
+                var messages = Ui.CheckRun(tree.Root, null, form => Directory.Delete(tree.Root), false, Idle);
+                Assert.Equal(2, messages.Count);
             }
         }
 
@@ -183,6 +169,14 @@ namespace RsnKChk.Tests
             }
         }
 
+        /// <summary>The window is back at rest: 開始 and 閉じる shown, 中止 hidden.</summary>
+        private static void Idle(frmMain form)
+        {
+            Assert.True(Ui.Get<Button>(form, "btnStart").Visible);
+            Assert.True(Ui.Get<Button>(form, "btnClose").Visible);
+            Assert.False(Ui.Get<Button>(form, "cmdCancel").Visible);
+        }
+
         /// <summary>Presses 中止 while the first layer is being checked.</summary>
         internal static void CancelAtFirstLayer(frmMain form)
         {
@@ -203,21 +197,7 @@ namespace RsnKChk.Tests
             {
                 tree.Register("01", 13101, 0);
                 string bad = City(tree.Root, "13101", true);
-                Ui.Run(() =>
-                {
-                    using (Ui ui = new Ui(text => "Yes"))
-                    using (frmMain form = new frmMain())
-                    {
-                        ui.PickFolder = tree.Root;
-                        form.Show();
-                        Ui.Click(form, "btnSelectRootFolder");
-                        CancelAtFirstLayer(form);
-                        Ui.Click(form, "btnStart");
-                        Assert.Equal(new[] { Start, "中止しますか？", "中止しました。" }, ui.Messages);
-                        Assert.True(Ui.Get<Button>(form, "btnStart").Visible);
-                        Assert.False(Ui.Get<Button>(form, "cmdCancel").Visible);
-                    }
-                });
+                Assert.Equal(new[] { Start, "中止しますか？", "中止しました。" }, Ui.CheckRun(tree.Root, null, CancelAtFirstLayer, false, Idle));
                 Assert.Equal(Findings.Take(4), Log(bad));
 
                 var messages = Ui.CheckRun(tree.Root, text => text == "中止しますか？" ? "No" : "Yes", CancelAtFirstLayer);

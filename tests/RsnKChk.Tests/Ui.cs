@@ -59,9 +59,10 @@ namespace RsnKChk.Tests
         /// <summary>
         /// Opens the window, picks root in the folder dialog, lets setup tick its check boxes and
         /// presses 開始, answering each message box with answer (Yes when null); returns the
-        /// messages shown. With kernel, the window is the one started with /kernel.
+        /// messages shown. With kernel, the window is the one started with /kernel. after, when
+        /// given, looks at the window once the run is over.
         /// </summary>
-        public static List<string> CheckRun(string root, Func<string, string> answer = null, Action<frmMain> setup = null, bool kernel = false)
+        public static List<string> CheckRun(string root, Func<string, string> answer = null, Action<frmMain> setup = null, bool kernel = false, Action<frmMain> after = null)
         {
             List<string> messages = null;
             Run(() =>
@@ -77,6 +78,10 @@ namespace RsnKChk.Tests
                         setup(form);
                     }
                     Click(form, "btnStart");
+                    if (after != null)
+                    {
+                        after(form);
+                    }
                     messages = ui.Messages;
                 }
             });
