@@ -868,7 +868,6 @@ namespace RsnKChk
 
             //検索条件を作る
             strQuery = string.Format("CODE={0}", strCityCode);
-            strQuery = string.Format("CODE={0}", strCityCode);
 
             //検索して
             dr = dt.Select(strQuery);
@@ -1088,8 +1087,6 @@ namespace RsnKChk
             }
 
             // SQLを作る
-            strQuery = string.Format("SELECT * FROM MAP_INSTALL");
-
             strQuery = "SELECT * FROM MAP_INSTALL";
             DataTable dt = new DataTable();
             OleDbDataAdapter adapter = new OleDbDataAdapter();
@@ -3279,8 +3276,6 @@ namespace RsnKChk
                 Application.Exit();
                 return;
             }
-
-            m_strBasePath = szRet;
 
             m_strBasePath = szRet;
 
