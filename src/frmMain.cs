@@ -3078,15 +3078,8 @@ namespace RsnKChk
                 strLog += strs[i];
             }
 
-            try
-            {
-                sw.WriteLine(strLog);
-                sw.Flush();
-            }
-            catch (Exception ex)
-            {
-                throw ex;
-            }
+            sw.WriteLine(strLog);
+            sw.Flush();
         }
 
         /// <summary>
