@@ -348,7 +348,7 @@ namespace RsnKChk
 
             try
             {
-                strMsg = string.Format("ﾁｪｯｸﾌﾟﾛｸﾞﾗﾑを開始します。よろしいですか(Y/N)");
+                strMsg = "ﾁｪｯｸﾌﾟﾛｸﾞﾗﾑを開始します。よろしいですか(Y/N)";
                 retDB = MessageBox.Show(strMsg, APP_NAME,
                     MessageBoxButtons.YesNo, MessageBoxIcon.Information);
                 if (retDB == DialogResult.No)
@@ -1432,7 +1432,7 @@ namespace RsnKChk
             }
 
             //ﾌｧｲﾙ名を作り直す
-            strFile = string.Format("ROSN_LIN.SHP");
+            strFile = "ROSN_LIN.SHP";
 
             //路線価線図形ﾌｧｲﾙのｵｰﾌﾟﾝ
             strPath = string.Format("{0}\\ROSN_LIN.SHP", strFolder);
@@ -1567,7 +1567,7 @@ namespace RsnKChk
             }
 
             //ﾌｧｲﾙ名を作り直す
-            strFile = string.Format("ROSN_SYM.SHP");
+            strFile = "ROSN_SYM.SHP";
 
             //矢印ｼﾝﾎﾞﾙ図形ﾌｧｲﾙのｵｰﾌﾟﾝ
             strPath = string.Format("{0}\\ROSN_SYM.SHP", strFolder);
@@ -1701,7 +1701,7 @@ namespace RsnKChk
             }
 
             //ﾌｧｲﾙ名を作り直す
-            strFile = string.Format("ROSN_ANN.SHP");
+            strFile = "ROSN_ANN.SHP";
 
             //路線価番号注記図形ﾌｧｲﾙのｵｰﾌﾟﾝ
             strPath = string.Format("{0}\\ROSN_ANN.SHP", strFolder);
@@ -1817,7 +1817,7 @@ namespace RsnKChk
 
             //路線コードのﾁｪｯｸ
             bColumn = false;
-            strFix = string.Format("ROSEN_N");
+            strFix = "ROSEN_N";
             // The presence test ignores case in the column name.
             foreach (DataColumn dc in dt.Columns)
             {
@@ -1844,16 +1844,14 @@ namespace RsnKChk
                     strID = (string)dt.Rows[i][strFix];
                     if (strID.Length == 0)
                     {
-                        strWork = string.Format("{0}", (i + 1));
-                        WriteLineLog(sw, string.Format("{0}ファイルの行{1}の{2}の値が入っていません。", strFile, strWork, strFix));
+                        WriteLineLog(sw, string.Format("{0}ファイルの行{1}の{2}の値が入っていません。", strFile, (i + 1).ToString(), strFix));
                         nErrCnt++;
                         continue;
                     }
                 }
                 catch (Exception)
                 {
-                    strWork = string.Format("{0}", (i + 1));
-                    WriteLineLog(sw, string.Format("{0}ファイルの行{1}の{2}の値が不正です。", strFile, strWork, strFix));
+                    WriteLineLog(sw, string.Format("{0}ファイルの行{1}の{2}の値が不正です。", strFile, (i + 1).ToString(), strFix));
                     nErrCnt++;
                     continue;
                 }
@@ -2281,7 +2279,7 @@ namespace RsnKChk
 
             //標準宅地番号のﾁｪｯｸ
             bColumn = false;
-            strFix = string.Format("HYOTK_N");
+            strFix = "HYOTK_N";
             foreach (DataColumn dc in dt.Columns)
             {
                 if (dc.ColumnName.ToUpper() == strFix)
@@ -2308,15 +2306,13 @@ namespace RsnKChk
                 }
                 catch (Exception)
                 {
-                    strWork = string.Format("{0}", (i + 1));
-                    WriteLineLog(sw, string.Format("{0}ファイルの行{1}の{2}の値が不正です。", strFile, strWork, strFix));
+                    WriteLineLog(sw, string.Format("{0}ファイルの行{1}の{2}の値が不正です。", strFile, (i + 1).ToString(), strFix));
                     nErrCnt++;
                     continue;
                 }
                 if (strID.Length == 0)
                 {
-                    strWork = string.Format("{0}", (i + 1));
-                    WriteLineLog(sw, string.Format("{0}ファイルの行{1}の{2}の値が入っていません。", strFile, strWork, strFix));
+                    WriteLineLog(sw, string.Format("{0}ファイルの行{1}の{2}の値が入っていません。", strFile, (i + 1).ToString(), strFix));
                     nErrCnt++;
                     continue;
                 }
@@ -2735,7 +2731,7 @@ namespace RsnKChk
 
             //状況類似地域番号のﾁｪｯｸ
             bColumn = false;
-            strFix = string.Format("JKONO");
+            strFix = "JKONO";
             foreach (DataColumn dc in dt.Columns)
             {
                 if (dc.ColumnName.ToUpper() == strFix)
@@ -2754,7 +2750,7 @@ namespace RsnKChk
             // This table requires both JKONO and YOUTO. If either is missing, one finding is
             // counted and no rows are checked.
             bColumn = false;
-            strFix = string.Format("YOUTO");
+            strFix = "YOUTO";
             foreach (DataColumn dc in dt.Columns)
             {
                 if (dc.ColumnName.ToUpper() == strFix)
@@ -2773,7 +2769,7 @@ namespace RsnKChk
             for (i = 0; i < dt.Rows.Count; i++)
             {
                 //状況類似地域番号のﾁｪｯｸ
-                strFix = string.Format("JKONO");
+                strFix = "JKONO";
                 // strFix is set back to JKONO on every row because the YOUTO and JITEN blocks
                 // below overwrite it.
                 try
@@ -2781,22 +2777,20 @@ namespace RsnKChk
                     strID = (string)dt.Rows[i][strFix];
                     if (strID.Length == 0)
                     {
-                        strWork = string.Format("{0}", (i + 1));
-                        WriteLineLog(sw, string.Format("{0}ファイルの行{1}の{2}の値が入っていません。", strFile, strWork, strFix));
+                        WriteLineLog(sw, string.Format("{0}ファイルの行{1}の{2}の値が入っていません。", strFile, (i + 1).ToString(), strFix));
                         nErrCnt++;
                         continue;
                     }
                 }
                 catch (Exception)
                 {
-                    strWork = string.Format("{0}", (i + 1));
-                    WriteLineLog(sw, string.Format("{0}ファイルの行{1}の{2}の値が不正です。", strFile, strWork, strFix));
+                    WriteLineLog(sw, string.Format("{0}ファイルの行{1}の{2}の値が不正です。", strFile, (i + 1).ToString(), strFix));
                     nErrCnt++;
                     continue;
                 }
 
                 //用途地区のﾁｪｯｸ（400～419）
-                strFix = string.Format("YOUTO");
+                strFix = "YOUTO";
                 try
                 {
                     // The cast requires YOUTO to be stored as text. DBNull or a numeric column
@@ -2805,14 +2799,12 @@ namespace RsnKChk
                     strID = (string)dt.Rows[i][strFix];
                     if (strID.Length == 0)
                     {
-                        strWork = string.Format("{0}", (i + 1));
-                        WriteLineLog(sw, string.Format("{0}ファイルの行{1}の{2}の値が入っていません。", strFile, strWork, strFix));
+                        WriteLineLog(sw, string.Format("{0}ファイルの行{1}の{2}の値が入っていません。", strFile, (i + 1).ToString(), strFix));
                         nErrCnt++;
                     }
                     else if (!IsNumeric(strID, false))
                     {
-                        strWork = string.Format("{0}", (i + 1));
-                        WriteLineLog(sw, string.Format("{0}ファイルの行{1}の{2}の値に数字以外の文字が入っています。", strFile, strWork, strFix));
+                        WriteLineLog(sw, string.Format("{0}ファイルの行{1}の{2}の値に数字以外の文字が入っています。", strFile, (i + 1).ToString(), strFix));
                         nErrCnt++;
                     }
                     else
@@ -2826,23 +2818,20 @@ namespace RsnKChk
                             sValue = Convert.ToInt16(strID);
                             if (sValue < 400 || sValue > 419)
                             {
-                                strWork = string.Format("{0}", (i + 1));
-                                WriteLineLog(sw, string.Format("{0}ファイルの行{1}の{2}の値が用途地区コード400～419ではありません。", strFile, strWork, strFix));
+                                WriteLineLog(sw, string.Format("{0}ファイルの行{1}の{2}の値が用途地区コード400～419ではありません。", strFile, (i + 1).ToString(), strFix));
                                 nErrCnt++;
                             }
                         }
                         catch (Exception)
                         {
-                            strWork = string.Format("{0}", (i + 1));
-                            WriteLineLog(sw, string.Format("{0}ファイルの行{1}の{2}の値に数字以外の文字が入っています。", strFile, strWork, strFix));
+                            WriteLineLog(sw, string.Format("{0}ファイルの行{1}の{2}の値に数字以外の文字が入っています。", strFile, (i + 1).ToString(), strFix));
                             nErrCnt++;
                         }
                     }
                 }
                 catch (Exception)
                 {
-                    strWork = string.Format("{0}", (i + 1));
-                    WriteLineLog(sw, string.Format("{0}ファイルの行{1}の{2}の値が不正です。", strFile, strWork, strFix));
+                    WriteLineLog(sw, string.Format("{0}ファイルの行{1}の{2}の値が不正です。", strFile, (i + 1).ToString(), strFix));
                     nErrCnt++;
                 }
 
@@ -3185,7 +3174,7 @@ namespace RsnKChk
             string strMsg = null;
             DialogResult retDB = DialogResult.None;
 
-            strMsg = string.Format("終了しますか？");
+            strMsg = "終了しますか？";
             retDB = MessageBox.Show(strMsg, APP_NAME,
                 MessageBoxButtons.YesNo, MessageBoxIcon.Information);
             if (retDB == DialogResult.Yes)
@@ -3225,7 +3214,7 @@ namespace RsnKChk
                 return false;
             }
 
-            strMsg = string.Format("中止しますか？");
+            strMsg = "中止しますか？";
             retDB = MessageBox.Show(strMsg, APP_NAME,
                 MessageBoxButtons.YesNo, MessageBoxIcon.Information);
             if (retDB == DialogResult.Yes)
@@ -3736,7 +3725,7 @@ namespace RsnKChk
 
             //路線コードのﾁｪｯｸ
             bColumn = false;
-            strFix = string.Format("ROSEN_N");
+            strFix = "ROSEN_N";
             foreach (DataColumn dc in dt.Columns)
             {
                 if (dc.ColumnName.ToUpper() == strFix)
@@ -3807,7 +3796,6 @@ namespace RsnKChk
                             // 対象市区町村コード,都道府県名,市区町村名,対象ファイル,データ種別,対象番号項目,対象番号,対象項目,自動修正の内容
                             // 修正
                             dt.Rows[i][strColNm] = 0;
-                            strLog = "";
                             strLog = logInfo.CityCode + "," + logInfo.PrefName + "," + logInfo.CityName + ","
                                     + strFile.ToUpper() + ",路線価線,路線価番号(ROSEN_N),";
                             strLog = strLog + strID + ",文字の回転角度(ANG),";
@@ -3874,7 +3862,6 @@ namespace RsnKChk
                             // 対象市区町村コード,都道府県名,市区町村名,対象ファイル,データ種別,対象番号項目,対象番号,対象項目,自動修正の内容
                             // 修正
                             dt.Rows[i][strColNm] = 5;
-                            strLog = "";
                             strLog = logInfo.CityCode + "," + logInfo.PrefName + "," + logInfo.CityName + ","
                                     + strFile.ToUpper() + ",路線価線,路線価番号(ROSEN_N),";
                             strLog = strLog + strID + ",文字の基準位置(POINT),";
@@ -3911,7 +3898,6 @@ namespace RsnKChk
                     {
                         // 書式
                         // 対象市区町村コード,都道府県名,市区町村名,対象ファイル,データ種別,対象番号項目,対象番号,対象項目,エラーの内容
-                        strLog = "";
                         strLog = logInfo.CityCode + "," + logInfo.PrefName + "," + logInfo.CityName + ","
                                 + strFile.ToUpper() + ",路線価線,路線価番号(ROSEN_N),";
                         strLog = strLog + strID + ",価格(ROSEN K),";
@@ -3950,7 +3936,6 @@ namespace RsnKChk
                         {
                             // 書式
                             // 対象市区町村コード,都道府県名,市区町村名,対象ファイル,データ種別,対象番号項目,対象番号,対象項目,エラーの内容
-                            strLog = "";
                             strLog = logInfo.CityCode + "," + logInfo.PrefName + "," + logInfo.CityName + ","
                                     + strFile.ToUpper() + ",路線価線,路線価番号(ROSEN_N),";
                             strLog = strLog + strID + ",価格(ROSEN K),";
@@ -3984,7 +3969,6 @@ namespace RsnKChk
                     {
                         // 書式
                         // 対象市区町村コード,都道府県名,市区町村名,対象ファイル,データ種別,対象番号項目,対象番号,対象項目,エラーの内容
-                        strLog = "";
                         strLog = logInfo.CityCode + "," + logInfo.PrefName + "," + logInfo.CityName + ","
                                 + strFile.ToUpper() + ",路線価線,路線価番号(ROSEN_N),";
                         strLog = strLog + strID + ",主要な街路フラグ(GAIRO_F),";
@@ -4026,7 +4010,6 @@ namespace RsnKChk
                             // 対象市区町村コード,都道府県名,市区町村名,対象ファイル,データ種別,対象番号項目,対象番号,対象項目,自動修正の内容
                             // 修正
                             dt.Rows[i][strColNm] = "";
-                            strLog = "";
                             strLog = logInfo.CityCode + "," + logInfo.PrefName + "," + logInfo.CityName + ","
                                     + strFile.ToUpper() + ",路線価線,路線価番号(ROSEN_N),";
                             strLog = strLog + strID + ",主要な街路フラグ(GAIRO_F),";
@@ -4061,7 +4044,6 @@ namespace RsnKChk
                     {
                         // 書式
                         // 対象市区町村コード,都道府県名,市区町村名,対象ファイル,データ種別,対象番号項目,対象番号,対象項目,エラーの内容
-                        strLog = "";
                         strLog = logInfo.CityCode + "," + logInfo.PrefName + "," + logInfo.CityName + ","
                                 + strFile.ToUpper() + ",路線価線,路線価番号(ROSEN_N),";
                         strLog = strLog + strID + ",用途地区区分(YOUTO),";
@@ -4099,7 +4081,6 @@ namespace RsnKChk
                             // 対象市区町村コード,都道府県名,市区町村名,対象ファイル,データ種別,対象番号項目,対象番号,対象項目,自動修正の内容
                             // 修正
                             dt.Rows[i][strColNm] = "";
-                            strLog = "";
                             strLog = logInfo.CityCode + "," + logInfo.PrefName + "," + logInfo.CityName + ","
                                     + strFile.ToUpper() + ",路線価線,路線価番号(ROSEN_N),";
                             strLog = strLog + strID + ",用途地区区分(YOUTO),";
@@ -4167,7 +4148,6 @@ namespace RsnKChk
                         {
                             // 書式
                             // 対象市区町村コード,都道府県名,市区町村名,対象ファイル,データ種別,対象番号項目,対象番号,対象項目,エラーの内容
-                            strLog = "";
                             strLog = logInfo.CityCode + "," + logInfo.PrefName + "," + logInfo.CityName + ","
                                     + strFile.ToUpper() + ",路線価線,路線価番号(ROSEN_N),";
                             strLog = strLog + strID + ",時点修正率1(JITEN_1),";
@@ -4221,7 +4201,6 @@ namespace RsnKChk
                         {
                             // 書式
                             // 対象市区町村コード,都道府県名,市区町村名,対象ファイル,データ種別,対象番号項目,対象番号,対象項目,エラーの内容
-                            strLog = "";
                             strLog = logInfo.CityCode + "," + logInfo.PrefName + "," + logInfo.CityName + ","
                                     + strFile.ToUpper() + ",路線価線,路線価番号(ROSEN_N),";
                             strLog = strLog + strID + ",時点修正率2(JITEN_2),";
@@ -4272,7 +4251,6 @@ namespace RsnKChk
                         {
                             // 書式
                             // 対象市区町村コード,都道府県名,市区町村名,対象ファイル,データ種別,対象番号項目,対象番号,対象項目,エラーの内容
-                            strLog = "";
                             strLog = logInfo.CityCode + "," + logInfo.PrefName + "," + logInfo.CityName + ","
                                     + strFile.ToUpper() + ",路線価線,路線価番号(ROSEN_N),";
                             strLog = strLog + strID + ",時点修正率3(JITEN_3),";
@@ -4304,7 +4282,6 @@ namespace RsnKChk
                     {
                         // 書式
                         // 対象市区町村コード,都道府県名,市区町村名,対象ファイル,データ種別,対象番号項目,対象番号,対象項目,エラーの内容
-                        strLog = "";
                         // This point is reached only when all of these hold: JITEN_1 and JITEN_2
                         // are both non-empty and parse, neither failed its range check, m_Jiten is
                         // 2 or 3, neither value is 99999, and JITEN_2 is greater than JITEN_1.
@@ -4333,7 +4310,6 @@ namespace RsnKChk
                     {
                         // 書式
                         // 対象市区町村コード,都道府県名,市区町村名,対象ファイル,データ種別,対象番号項目,対象番号,対象項目,エラーの内容
-                        strLog = "";
                         // The same rule applies one step down, and only when m_Jiten is 3. JITEN_3
                         // greater than JITEN_2 is a finding unless either value is 99999 or failed
                         // its range check.
@@ -4397,7 +4373,7 @@ namespace RsnKChk
 
             //標準宅地番号のﾁｪｯｸ
             bColumn = false;
-            strFix = string.Format("HYOTK_N");
+            strFix = "HYOTK_N";
             foreach (DataColumn dc in dt.Columns)
             {
                 if (dc.ColumnName.ToUpper() == strFix)
@@ -4468,7 +4444,6 @@ namespace RsnKChk
                             // 対象市区町村コード,都道府県名,市区町村名,対象ファイル,データ種別,対象番号項目,対象番号,対象項目,自動修正の内容
                             // 修正
                             dt.Rows[i][strColNm] = 0;
-                            strLog = "";
                             strLog = logInfo.CityCode + "," + logInfo.PrefName + "," + logInfo.CityName + ","
                                     + strFile.ToUpper() + ",標準宅地,標準宅地番号(HYOTK_K),";
                             strLog = strLog + strID + ",文字の回転角度(ANG),";
@@ -4525,7 +4500,6 @@ namespace RsnKChk
                             // 対象市区町村コード,都道府県名,市区町村名,対象ファイル,データ種別,対象番号項目,対象番号,対象項目,自動修正の内容
                             // 修正
                             dt.Rows[i][strColNm] = 5;
-                            strLog = "";
                             strLog = logInfo.CityCode + "," + logInfo.PrefName + "," + logInfo.CityName + ","
                                     + strFile.ToUpper() + ",標準宅地,標準宅地番号(HYOTK_K),";
                             strLog = strLog + strID + ",文字の基準位置(POINT),";
@@ -4561,7 +4535,6 @@ namespace RsnKChk
                     {
                         // 書式
                         // 対象市区町村コード,都道府県名,市区町村名,対象ファイル,データ種別,対象番号項目,対象番号,対象項目,エラーの内容
-                        strLog = "";
                         strLog = logInfo.CityCode + "," + logInfo.PrefName + "," + logInfo.CityName + ","
                                 + strFile.ToUpper() + ",標準宅地,標準宅地番号(HYOTK_K),";
                         strLog = strLog + strID + ",価格(HYOTA K),";
@@ -4597,7 +4570,6 @@ namespace RsnKChk
                         {
                             // 書式
                             // 対象市区町村コード,都道府県名,市区町村名,対象ファイル,データ種別,対象番号項目,対象番号,対象項目,エラーの内容
-                            strLog = "";
                             strLog = logInfo.CityCode + "," + logInfo.PrefName + "," + logInfo.CityName + ","
                                     + strFile.ToUpper() + ",標準宅地,標準宅地番号(HYOTK_K),";
                             strLog = strLog + strID + ",価格(HYOTA K),";
@@ -4631,7 +4603,6 @@ namespace RsnKChk
                     {
                         // 書式
                         // 対象市区町村コード,都道府県名,市区町村名,対象ファイル,データ種別,対象番号項目,対象番号,対象項目,エラーの内容
-                        strLog = "";
                         strLog = logInfo.CityCode + "," + logInfo.PrefName + "," + logInfo.CityName + ","
                                 + strFile.ToUpper() + ",標準宅地,標準宅地番号(HYOTK_K),";
                         strLog = strLog + strID + ",所在(SYOZAI),";
@@ -4664,7 +4635,6 @@ namespace RsnKChk
                     {
                         // 書式
                         // 対象市区町村コード,都道府県名,市区町村名,対象ファイル,データ種別,対象番号項目,対象番号,対象項目,エラーの内容
-                        strLog = "";
                         strLog = logInfo.CityCode + "," + logInfo.PrefName + "," + logInfo.CityName + ","
                                 + strFile.ToUpper() + ",標準宅地,標準宅地番号(HYOTK_K),";
                         strLog = strLog + strID + ",標準宅地フラグ(HYOTK_F),";
@@ -4702,7 +4672,6 @@ namespace RsnKChk
                             // 対象市区町村コード,都道府県名,市区町村名,対象ファイル,データ種別,対象番号項目,対象番号,対象項目,自動修正の内容
                             // 修正
                             dt.Rows[i][strColNm] = "";
-                            strLog = "";
                             strLog = logInfo.CityCode + "," + logInfo.PrefName + "," + logInfo.CityName + ","
                                     + strFile.ToUpper() + ",標準宅地,標準宅地番号(HYOTK_K),";
                             strLog = strLog + strID + ",標準宅地フラグ(HYOTK_F),";
@@ -4737,7 +4706,6 @@ namespace RsnKChk
                     {
                         // 書式
                         // 対象市区町村コード,都道府県名,市区町村名,対象ファイル,データ種別,対象番号項目,対象番号,対象項目,エラーの内容
-                        strLog = "";
                         strLog = logInfo.CityCode + "," + logInfo.PrefName + "," + logInfo.CityName + ","
                                 + strFile.ToUpper() + ",標準宅地,標準宅地番号(HYOTK_K),";
                         strLog = strLog + strID + ",用途地区区分(YOUTO),";
@@ -4775,7 +4743,6 @@ namespace RsnKChk
                             // 対象市区町村コード,都道府県名,市区町村名,対象ファイル,データ種別,対象番号項目,対象番号,対象項目,自動修正の内容
                             // 修正
                             dt.Rows[i][strColNm] = "";
-                            strLog = "";
                             strLog = logInfo.CityCode + "," + logInfo.PrefName + "," + logInfo.CityName + ","
                                     + strFile.ToUpper() + ",標準宅地,標準宅地番号(HYOTK_K),";
                             strLog = strLog + strID + ",用途地区区分(YOUTO),";
@@ -4836,7 +4803,6 @@ namespace RsnKChk
                         {
                             // 書式
                             // 対象市区町村コード,都道府県名,市区町村名,対象ファイル,データ種別,対象番号項目,対象番号,対象項目,エラーの内容
-                            strLog = "";
                             strLog = logInfo.CityCode + "," + logInfo.PrefName + "," + logInfo.CityName + ","
                                     + strFile.ToUpper() + ",標準宅地,標準宅地番号(HYOTK_K),";
                             strLog = strLog + strID + ",時点修正率1(JITEN_1),";
@@ -4887,7 +4853,6 @@ namespace RsnKChk
                         {
                             // 書式
                             // 対象市区町村コード,都道府県名,市区町村名,対象ファイル,データ種別,対象番号項目,対象番号,対象項目,エラーの内容
-                            strLog = "";
                             strLog = logInfo.CityCode + "," + logInfo.PrefName + "," + logInfo.CityName + ","
                                     + strFile.ToUpper() + ",標準宅地,標準宅地番号(HYOTK_K),";
                             strLog = strLog + strID + ",時点修正率2(JITEN_2),";
@@ -4938,7 +4903,6 @@ namespace RsnKChk
                         {
                             // 書式
                             // 対象市区町村コード,都道府県名,市区町村名,対象ファイル,データ種別,対象番号項目,対象番号,対象項目,エラーの内容
-                            strLog = "";
                             strLog = logInfo.CityCode + "," + logInfo.PrefName + "," + logInfo.CityName + ","
                                     + strFile.ToUpper() + ",標準宅地,標準宅地番号(HYOTK_K),";
                             strLog = strLog + strID + ",時点修正率3(JITEN_3),";
@@ -4970,7 +4934,6 @@ namespace RsnKChk
                     {
                         // 書式
                         // 対象市区町村コード,都道府県名,市区町村名,対象ファイル,データ種別,対象番号項目,対象番号,対象項目,エラーの内容
-                        strLog = "";
                         strLog = logInfo.CityCode + "," + logInfo.PrefName + "," + logInfo.CityName + ","
                                 + strFile.ToUpper() + ",標準宅地,標準宅地番号(HYOTK_K),";
                         strLog = strLog + strID + ",時点修正率2(JITEN_2),";
@@ -4995,7 +4958,6 @@ namespace RsnKChk
                     {
                         // 書式
                         // 対象市区町村コード,都道府県名,市区町村名,対象ファイル,データ種別,対象番号項目,対象番号,対象項目,エラーの内容
-                        strLog = "";
                         strLog = logInfo.CityCode + "," + logInfo.PrefName + "," + logInfo.CityName + ","
                                 + strFile.ToUpper() + ",標準宅地,標準宅地番号(HYOTK_K),";
                         strLog = strLog + strID + ",時点修正率3(JITEN_3),";
@@ -5053,7 +5015,7 @@ namespace RsnKChk
 
             //状況類似地域番号のﾁｪｯｸ
             bColumn = false;
-            strFix = string.Format("JKONO");
+            strFix = "JKONO";
             foreach (DataColumn dc in dt.Columns)
             {
                 if (dc.ColumnName.ToUpper() == strFix)
@@ -5122,7 +5084,6 @@ namespace RsnKChk
                             // 対象市区町村コード,都道府県名,市区町村名,対象ファイル,データ種別,対象番号項目,対象番号,対象項目,自動修正の内容
                             // 修正
                             dt.Rows[i][strColNm] = 0;
-                            strLog = "";
                             strLog = logInfo.CityCode + "," + logInfo.PrefName + "," + logInfo.CityName + ","
                                     + strFile.ToUpper() + ",状況類似,状況類似地域番号(JKONO),";
                             strLog = strLog + strID + ",文字の回転角度(ANG),";
@@ -5179,7 +5140,6 @@ namespace RsnKChk
                             // 対象市区町村コード,都道府県名,市区町村名,対象ファイル,データ種別,対象番号項目,対象番号,対象項目,自動修正の内容
                             // 修正
                             dt.Rows[i][strColNm] = 5;
-                            strLog = "";
                             strLog = logInfo.CityCode + "," + logInfo.PrefName + "," + logInfo.CityName + ","
                                     + strFile.ToUpper() + ",状況類似,状況類似地域番号(JKONO),";
                             strLog = strLog + strID + ",文字の基準位置(POINT),";
@@ -5241,7 +5201,6 @@ namespace RsnKChk
                         {
                             // 書式
                             // 対象市区町村コード,都道府県名,市区町村名,対象ファイル,データ種別,対象番号項目,対象番号,対象項目,エラーの内容
-                            strLog = "";
                             strLog = logInfo.CityCode + "," + logInfo.PrefName + "," + logInfo.CityName + ","
                                     + strFile.ToUpper() + ",状況類似,状況類似地域番号(JKONO),";
                             strLog = strLog + strID + ",時点修正率1(JITEN_1),";
@@ -5292,7 +5251,6 @@ namespace RsnKChk
                         {
                             // 書式
                             // 対象市区町村コード,都道府県名,市区町村名,対象ファイル,データ種別,対象番号項目,対象番号,対象項目,エラーの内容
-                            strLog = "";
                             strLog = logInfo.CityCode + "," + logInfo.PrefName + "," + logInfo.CityName + ","
                                     + strFile.ToUpper() + ",状況類似,状況類似地域番号(JKONO),";
                             strLog = strLog + strID + ",時点修正率2(JITEN_2),";
@@ -5343,7 +5301,6 @@ namespace RsnKChk
                         {
                             // 書式
                             // 対象市区町村コード,都道府県名,市区町村名,対象ファイル,データ種別,対象番号項目,対象番号,対象項目,エラーの内容
-                            strLog = "";
                             strLog = logInfo.CityCode + "," + logInfo.PrefName + "," + logInfo.CityName + ","
                                     + strFile.ToUpper() + ",状況類似,状況類似地域番号(JKONO),";
                             strLog = strLog + strID + ",時点修正率3(JITEN_3),";
@@ -5375,7 +5332,6 @@ namespace RsnKChk
                     {
                         // 書式
                         // 対象市区町村コード,都道府県名,市区町村名,対象ファイル,データ種別,対象番号項目,対象番号,対象項目,エラーの内容
-                        strLog = "";
                         strLog = logInfo.CityCode + "," + logInfo.PrefName + "," + logInfo.CityName + ","
                                 + strFile.ToUpper() + ",状況類似,状況類似地域番号(JKONO),";
                         strLog = strLog + strID + ",時点修正率2(JITEN_2),";
@@ -5400,7 +5356,6 @@ namespace RsnKChk
                     {
                         // 書式
                         // 対象市区町村コード,都道府県名,市区町村名,対象ファイル,データ種別,対象番号項目,対象番号,対象項目,エラーの内容
-                        strLog = "";
                         strLog = logInfo.CityCode + "," + logInfo.PrefName + "," + logInfo.CityName + ","
                                 + strFile.ToUpper() + ",状況類似,状況類似地域番号(JKONO),";
                         strLog = strLog + strID + ",時点修正率3(JITEN_3),";
