@@ -935,10 +935,8 @@ namespace RsnKChk
             sKei = 0;
 
             //データベースのﾊﾟｽを作る
-            strQuery = m_strBasePath + "\\RsnK.mdb";
-
             OleDbConnection conn = new OleDbConnection();
-            conn.ConnectionString = MDB_PROVIDER + strQuery;
+            conn.ConnectionString = MDB_PROVIDER + m_strBasePath + "\\RsnK.mdb";
             try
             {
                 conn.Open();
@@ -1072,10 +1070,8 @@ namespace RsnKChk
             string strQuery;
 
             //データベースのﾊﾟｽを作る
-            strQuery = string.Format("{0}{1}\\RsnK.mdb", MDB_PROVIDER, m_strBasePath);
-
             OleDbConnection conn = new OleDbConnection();
-            conn.ConnectionString = strQuery;
+            conn.ConnectionString = string.Format("{0}{1}\\RsnK.mdb", MDB_PROVIDER, m_strBasePath);
             try
             {
                 conn.Open();
