@@ -5451,21 +5451,21 @@ namespace RsnKChk
             private int m_RepairCnt;
             private int m_DistinctErrCnt;
             private int m_DistinctRepairCnt;
-            private Dictionary<string, string> m_CheckList1;
-            private Dictionary<string, string> m_CheckList2;
-            private Dictionary<string, string> m_CheckList3;
-            private Dictionary<string, string> m_CheckList4;
-            private Dictionary<string, string> m_CheckList5;
-            private Dictionary<string, string> m_CheckList6;
+            private Dictionary<string, string> m_HyojunErrList;
+            private Dictionary<string, string> m_RosenErrList;
+            private Dictionary<string, string> m_RuijiErrList;
+            private Dictionary<string, string> m_RosenRepairList;
+            private Dictionary<string, string> m_HyojunRepairList;
+            private Dictionary<string, string> m_RuijiRepairList;
 
             public CErrCnt()
             {
-                m_CheckList1 = new Dictionary<string, string>();
-                m_CheckList2 = new Dictionary<string, string>();
-                m_CheckList3 = new Dictionary<string, string>();
-                m_CheckList4 = new Dictionary<string, string>();
-                m_CheckList5 = new Dictionary<string, string>();
-                m_CheckList6 = new Dictionary<string, string>();
+                m_HyojunErrList = new Dictionary<string, string>();
+                m_RosenErrList = new Dictionary<string, string>();
+                m_RuijiErrList = new Dictionary<string, string>();
+                m_RosenRepairList = new Dictionary<string, string>();
+                m_HyojunRepairList = new Dictionary<string, string>();
+                m_RuijiRepairList = new Dictionary<string, string>();
             }
 
             /// <summary>
@@ -5535,7 +5535,6 @@ namespace RsnKChk
             /// <param name="sKey">対象番号</param>
             public void SetDistinctErrCnt(int nMode, string sKey)
             {
-                // Mode 0 uses m_CheckList2, mode 1 uses m_CheckList1 and mode 2 uses m_CheckList3.
                 // Keys are kept per mode, so the same number text found in both a road-price file
                 // and a standard-lot file counts twice. Any other mode is ignored. Example:
                 // ROSEN_N A1 with empty ROSEN_K and empty GAIRO_F in ROSN_LIN adds 2 to ErrCnt and
@@ -5543,23 +5542,23 @@ namespace RsnKChk
                 switch (nMode)
                 {
                     case 0:
-                        if (!m_CheckList2.ContainsKey(sKey))
+                        if (!m_RosenErrList.ContainsKey(sKey))
                         {
-                            m_CheckList2.Add(sKey, sKey);
+                            m_RosenErrList.Add(sKey, sKey);
                             m_DistinctErrCnt++;
                         }
                         break;
                     case 1:
-                        if (!m_CheckList1.ContainsKey(sKey))
+                        if (!m_HyojunErrList.ContainsKey(sKey))
                         {
-                            m_CheckList1.Add(sKey, sKey);
+                            m_HyojunErrList.Add(sKey, sKey);
                             m_DistinctErrCnt++;
                         }
                         break;
                     case 2:
-                        if (!m_CheckList3.ContainsKey(sKey))
+                        if (!m_RuijiErrList.ContainsKey(sKey))
                         {
-                            m_CheckList3.Add(sKey, sKey);
+                            m_RuijiErrList.Add(sKey, sKey);
                             m_DistinctErrCnt++;
                         }
                         break;
@@ -5573,29 +5572,28 @@ namespace RsnKChk
             /// <param name="sKey">対象番号</param>
             public void SetDistinctRepairCnt(int nMode, string sKey)
             {
-                // Repairs use their own sets: mode 0 uses m_CheckList4, 1 uses m_CheckList5 and 2
-                // uses m_CheckList6. A number can therefore count once as an error and once as a
-                // repair.
+                // Repairs use their own sets, one per mode. A number can therefore count once as an
+                // error and once as a repair.
                 switch (nMode)
                 {
                     case 0:
-                        if (!m_CheckList4.ContainsKey(sKey))
+                        if (!m_RosenRepairList.ContainsKey(sKey))
                         {
-                            m_CheckList4.Add(sKey, sKey);
+                            m_RosenRepairList.Add(sKey, sKey);
                             m_DistinctRepairCnt++;
                         }
                         break;
                     case 1:
-                        if (!m_CheckList5.ContainsKey(sKey))
+                        if (!m_HyojunRepairList.ContainsKey(sKey))
                         {
-                            m_CheckList5.Add(sKey, sKey);
+                            m_HyojunRepairList.Add(sKey, sKey);
                             m_DistinctRepairCnt++;
                         }
                         break;
                     case 2:
-                        if (!m_CheckList6.ContainsKey(sKey))
+                        if (!m_RuijiRepairList.ContainsKey(sKey))
                         {
-                            m_CheckList6.Add(sKey, sKey);
+                            m_RuijiRepairList.Add(sKey, sKey);
                             m_DistinctRepairCnt++;
                         }
                         break;
