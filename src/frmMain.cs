@@ -1111,12 +1111,12 @@ namespace RsnKChk
         /// 数値判定
         /// </summary>
         /// <param name="strValue"></param>
-        /// <param name="bKanma"></param>
+        /// <param name="bPeriod"></param>
         /// <returns></returns>
-        private bool IsNumeric(string strValue, bool bKanma)
+        private bool IsNumeric(string strValue, bool bPeriod)
         {
             // Empty text returns false. Every character must satisfy Char.IsNumber, which accepts
-            // any Unicode numeric character, so full-width digits such as '１２３' pass. With bKanma
+            // any Unicode numeric character, so full-width digits such as '１２３' pass. With bPeriod
             // true, '.' is also allowed any number of times and in any position, so '1..2' and '.'
             // pass. Signs, commas and spaces never pass.
             char[] values;
@@ -1132,7 +1132,7 @@ namespace RsnKChk
             {
                 if (!Char.IsNumber(value))
                 {
-                    if (bKanma)
+                    if (bPeriod)
                     {
                         if (value == '.')
                         {
