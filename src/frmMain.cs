@@ -3133,7 +3133,7 @@ namespace RsnKChk
                 // Xmax, Ymax.
                 dMinLeft = br.ReadDouble();         // Left
                 dMinBottom = br.ReadDouble();       // Bottom
-                dMaxRight = br.ReadDouble();        // Rigth
+                dMaxRight = br.ReadDouble();        // Right
                 dMaxTop = br.ReadDouble();          // Top
             }
             catch (Exception)
