@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using MapShape;
 using Mono.Data.Sqlite;
 using Xunit;
 
@@ -52,7 +53,7 @@ namespace RsnKChk.Tests
 
         private static void Layer(string dir, params string[][] rows)
         {
-            Tree.Layer(dir, "ROSN_LIN", 3, 5000, 5000, new[] { "ROSEN_N", "JITEN_1#", "JITEN_2#", "JITEN_3#" }, rows);
+            Tree.Layer(dir, "ROSN_LIN", AmConstantKind.shpPolyLine, 5000, 5000, new[] { "ROSEN_N", "JITEN_1#", "JITEN_2#", "JITEN_3#" }, rows);
         }
 
         [Fact]
@@ -61,11 +62,11 @@ namespace RsnKChk.Tests
             string tokyo = Path.Combine(m_tree.Root, "東京都");
             string chiyoda = CheckRunTests.City(tokyo, "13101", true);
             string chuo = CheckRunTests.City(tokyo, "13102", false);
-            Tree.Shapes(chuo, "ROSN_SYM", 3, 5000, 5000, 1);
+            Tree.Shapes(chuo, "ROSN_SYM", AmConstantKind.shpPolyLine, 5000, 5000, 1);
             File.Delete(Path.Combine(chuo, "JYOU_ANN.SHP"));
             CheckRunTests.City(tokyo, "13999", false);
             string hakodate = Directory.CreateDirectory(Path.Combine(m_tree.Root, "北海道", "01202")).FullName;
-            Tree.Layer(hakodate, "ROSN_ANN", 1, 5000, 5000, new[] { "ROSEN_N", "ANG#", "POINT#" },
+            Tree.Layer(hakodate, "ROSN_ANN", AmConstantKind.shpPoint, 5000, 5000, new[] { "ROSEN_N", "ANG#", "POINT#" },
                 new[] { "A1", "400", "0" }, new[] { "A1", "400", "0" });
 
             var messages = Ui.CheckRun(m_tree.Root, null, form =>

@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using MapShape;
 using Xunit;
 
 namespace RsnKChk.Tests
@@ -36,11 +37,11 @@ namespace RsnKChk.Tests
             {
                 tree.Register("01", 13101, 0);
                 string dir = CheckRunTests.City(tree.Root, "13101", false);
-                Tree.Shapes(dir, "ROSN_LIN", 1, 5000, 5000, 1);
-                Tree.Shapes(dir, "ROSN_SYM", 3, 5000, 5000, 1);
-                Tree.Shapes(dir, "JYOU_LIN", 1, 5000, 5000, 1);
-                Tree.Layer(dir, "ROSN_ANN", 1, 5000, 5000, new[] { "ROSEN_N", "POINT#" }, new[] { "A1", "0" });
-                Tree.Shapes(dir, "ROSN_ANN", 1, 5000, 5000, 2);
+                Tree.Shapes(dir, "ROSN_LIN", AmConstantKind.shpPoint, 5000, 5000, 1);
+                Tree.Shapes(dir, "ROSN_SYM", AmConstantKind.shpPolyLine, 5000, 5000, 1);
+                Tree.Shapes(dir, "JYOU_LIN", AmConstantKind.shpPoint, 5000, 5000, 1);
+                Tree.Layer(dir, "ROSN_ANN", AmConstantKind.shpPoint, 5000, 5000, new[] { "ROSEN_N", "POINT#" }, new[] { "A1", "0" });
+                Tree.Shapes(dir, "ROSN_ANN", AmConstantKind.shpPoint, 5000, 5000, 2);
                 Ui.CheckRun(tree.Root);
                 Assert.Equal(new[] { "ROSN_LIN.SHPファイルはシェープの種類がポリラインではありません。" }, Section(dir, "-路線価線-"));
                 Assert.Equal(new[] { "ROSN_SYM.SHPファイルはシェープの種類がポイントではありません。" }, Section(dir, "-路線価矢印-"));
@@ -56,9 +57,9 @@ namespace RsnKChk.Tests
             {
                 tree.Register("01", 13101, 0);
                 string dir = CheckRunTests.City(tree.Root, "13101", false);
-                Tree.Shapes(dir, "ROSN_LIN", 3, 20000, 5000, 1);
-                Tree.Shapes(dir, "ROSN_SYM", 1, -1000, 5000, 1);
-                Tree.Shapes(dir, "ROSN_ANN", 1, -999.5, 5000, 1);
+                Tree.Shapes(dir, "ROSN_LIN", AmConstantKind.shpPolyLine, 20000, 5000, 1);
+                Tree.Shapes(dir, "ROSN_SYM", AmConstantKind.shpPoint, -1000, 5000, 1);
+                Tree.Shapes(dir, "ROSN_ANN", AmConstantKind.shpPoint, -999.5, 5000, 1);
                 Ui.CheckRun(tree.Root);
                 Assert.Equal(new[] { "ROSN_LIN.SHPファイルは市町村領域に収まっていません。" }, Section(dir, "-路線価線-"));
                 Assert.Equal(new[] { "ROSN_SYM.SHPファイルは市町村領域に収まっていません。" }, Section(dir, "-路線価矢印-"));
@@ -94,14 +95,14 @@ namespace RsnKChk.Tests
             {
                 tree.Register("01", 13101, 0);
                 string dir = CheckRunTests.City(tree.Root, "13101", false);
-                Tree.Layer(dir, "ROSN_ANN", 1, 5000, 5000,
+                Tree.Layer(dir, "ROSN_ANN", AmConstantKind.shpPoint, 5000, 5000,
                     new[] { "ROSEN_N", "ANG#", "POINT#", "ROSEN_K#", "GAIRO_F#", "YOUTO#", "JITEN_1#", "JITEN_2#", "JITEN_3#" },
                     new[] { "A1", "359.9", "9", "12500", "2", "419", "1", "0.95", "0.95" },
                     new[] { "A2", "360", "10", "0", "3", "420", "1.2", "0.9", "0.95" },
                     new[] { "A3", null, null, null, null, null, "0.9", "0.95", null },
                     new[] { "", "400", "0", "0", "0", "0", "5", "5", "5" },
                     new[] { "A5", "-1", "1", "100", "1", "400", null, null, null });
-                Tree.Layer(dir, "ROSN_SYM", 1, 5000, 5000, new[] { "ANG#" }, new[] { "400" });
+                Tree.Layer(dir, "ROSN_SYM", AmConstantKind.shpPoint, 5000, 5000, new[] { "ANG#" }, new[] { "400" });
                 Ui.CheckRun(tree.Root);
                 Assert.Equal(new[]
                 {
@@ -130,12 +131,12 @@ namespace RsnKChk.Tests
             {
                 tree.Register("01", 13101, 0);
                 string dir = CheckRunTests.City(tree.Root, "13101", false);
-                Tree.Layer(dir, "HYOJ_ANN", 1, 5000, 5000,
+                Tree.Layer(dir, "HYOJ_ANN", AmConstantKind.shpPoint, 5000, 5000,
                     new[] { "HYOTK_N#", "ANG#", "POINT#", "HYOTA_K#", "SYOZAI", "HYOTK_F#", "YOUTO#", "JITEN_1#", "JITEN_2#", "JITEN_3#" },
                     new[] { "1", "0", "1", "30000", "本町", "1", "400", "0.9", "0.9", "0.8" },
                     new[] { "2", "360.5", "0", "0", "", "3", "420", "-0.1", "1.5", "1.5" },
                     new[] { null, "400", "0", "0", "", "3", "420", "5", "5", "5" });
-                Tree.Layer(dir, "HYOJ_SYM", 1, 5000, 5000, new[] { "SYOZAI" }, new[] { "" });
+                Tree.Layer(dir, "HYOJ_SYM", AmConstantKind.shpPoint, 5000, 5000, new[] { "SYOZAI" }, new[] { "" });
                 Ui.CheckRun(tree.Root);
                 Assert.Equal(new[]
                 {
@@ -163,17 +164,17 @@ namespace RsnKChk.Tests
                 tree.Register("01", 13101, 0);
                 tree.Register("01", 13102, 0);
                 string dir = CheckRunTests.City(tree.Root, "13101", false);
-                Tree.Layer(dir, "JYOU_ANN", 1, 5000, 5000,
+                Tree.Layer(dir, "JYOU_ANN", AmConstantKind.shpPoint, 5000, 5000,
                     new[] { "JKONO", "YOUTO#", "ANG#", "POINT#", "JITEN_1#", "JITEN_2#", "JITEN_3#" },
                     new[] { "J1", "401", "0", "5", "1", "1", "1" },
                     new[] { "J2", null, "400", "0", null, null, null },
                     new[] { "", "0", "400", "0", "5", "5", "5" },
                     new[] { "J4", "420", "0", "5", "0.8", "0.9", "2" });
-                Tree.Layer(dir, "JYOU_LIN", 5, 5000, 5000, new[] { "JKONO", "YOUTO" },
+                Tree.Layer(dir, "JYOU_LIN", AmConstantKind.shpPolygon, 5000, 5000, new[] { "JKONO", "YOUTO" },
                     new[] { "J1", "401" }, new[] { "J2", "4O1" }, new[] { "J3", "" }, new[] { "J4", "99999" });
                 string other = CheckRunTests.City(tree.Root, "13102", false);
-                Tree.Layer(other, "JYOU_LIN", 5, 5000, 5000, new[] { "JKONO" }, new[] { "J1" });
-                Tree.Layer(other, "JYOU_ANN", 1, 5000, 5000, new[] { "YOUTO" }, new[] { "401" });
+                Tree.Layer(other, "JYOU_LIN", AmConstantKind.shpPolygon, 5000, 5000, new[] { "JKONO" }, new[] { "J1" });
+                Tree.Layer(other, "JYOU_ANN", AmConstantKind.shpPoint, 5000, 5000, new[] { "YOUTO" }, new[] { "401" });
                 Ui.CheckRun(tree.Root);
                 Assert.Equal(new[]
                 {

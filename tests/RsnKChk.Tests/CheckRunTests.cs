@@ -1,6 +1,7 @@
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using MapShape;
 using Xunit;
 
 namespace RsnKChk.Tests
@@ -18,19 +19,19 @@ namespace RsnKChk.Tests
         internal static string City(string parent, string code, bool findings)
         {
             string dir = Directory.CreateDirectory(Path.Combine(parent, code)).FullName;
-            Layer(dir, "ROSN_LIN", 3, findings, new[] { "ROSEN_N", "ROSEN_K#", "GAIRO_F#", "YOUTO#" },
+            Layer(dir, "ROSN_LIN", AmConstantKind.shpPolyLine, findings, new[] { "ROSEN_N", "ROSEN_K#", "GAIRO_F#", "YOUTO#" },
                 new[] { "A1", "12500", "1", "401" }, new[] { "A2", "0", "3", "420" });
-            Layer(dir, "ROSN_SYM", 1, findings, new[] { "ROSEN_N", "ANG#" },
+            Layer(dir, "ROSN_SYM", AmConstantKind.shpPoint, findings, new[] { "ROSEN_N", "ANG#" },
                 new[] { "A1", "45" }, new[] { "A2", "400" });
-            Layer(dir, "ROSN_ANN", 1, findings, new[] { "ROSEN_N", "ANG#", "POINT#" },
+            Layer(dir, "ROSN_ANN", AmConstantKind.shpPoint, findings, new[] { "ROSEN_N", "ANG#", "POINT#" },
                 new[] { "A1", "0", "5" }, new[] { "A2", "10", "0" });
-            Layer(dir, "HYOJ_SYM", 1, findings, new[] { "HYOTK_N", "ANG#", "HYOTA_K#", "SYOZAI", "HYOTK_F#", "YOUTO#" },
+            Layer(dir, "HYOJ_SYM", AmConstantKind.shpPoint, findings, new[] { "HYOTK_N", "ANG#", "HYOTA_K#", "SYOZAI", "HYOTK_F#", "YOUTO#" },
                 new[] { "H1", "0", "30000", "本町一丁目", "1", "405" }, new[] { "H2", "0", null, "", "3", "405" });
-            Layer(dir, "HYOJ_ANN", 1, findings, new[] { "HYOTK_N", "ANG#", "POINT#" },
+            Layer(dir, "HYOJ_ANN", AmConstantKind.shpPoint, findings, new[] { "HYOTK_N", "ANG#", "POINT#" },
                 new[] { "H1", "0", "1" }, new[] { "H2", "0", "10" });
-            Layer(dir, "JYOU_LIN", 5, findings, new[] { "JKONO", "YOUTO" },
+            Layer(dir, "JYOU_LIN", AmConstantKind.shpPolygon, findings, new[] { "JKONO", "YOUTO" },
                 new[] { "J1", "401" }, new[] { "J2", "abc" });
-            Layer(dir, "JYOU_ANN", 1, findings, new[] { "JKONO", "YOUTO", "ANG#", "POINT#" },
+            Layer(dir, "JYOU_ANN", AmConstantKind.shpPoint, findings, new[] { "JKONO", "YOUTO", "ANG#", "POINT#" },
                 new[] { "J1", "401", "0", "5" }, new[] { "J2", "401", "-1", "5" });
             return dir;
         }

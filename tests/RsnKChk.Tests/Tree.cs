@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using MapShape;
 using Mono.Data.Sqlite;
 using NetTopologySuite.Geometries;
 using NetTopologySuite.IO.Esri;
@@ -97,7 +98,7 @@ namespace RsnKChk.Tests
             using (Stream shx = File.Create(Path.Combine(dir, name + ".SHX")))
             {
                 GeometryFactory factory = new GeometryFactory();
-                if (type == 1)
+                if (type == AmConstantKind.shpPoint)
                 {
                     using (ShpPointWriter writer = new ShpPointWriter(shp, shx, ShapeType.Point))
                     {
@@ -107,7 +108,7 @@ namespace RsnKChk.Tests
                         }
                     }
                 }
-                else if (type == 3)
+                else if (type == AmConstantKind.shpPolyLine)
                 {
                     using (ShpPolyLineWriter writer = new ShpPolyLineWriter(shp, shx, ShapeType.PolyLine))
                     {
