@@ -3271,7 +3271,6 @@ namespace RsnKChk
             // then one folder per city named by its code. It always repairs and writes back DBF
             // files regardless of chkRepair, and never reads chkLogFile.
             string[] strDirs;
-            string strDir = null;
             string strCityCode = null;
             bool bCancel = false;
             string[] strCityFolder;
@@ -3417,18 +3416,16 @@ namespace RsnKChk
                     // from one city to the next.
                     objErrCnt = new CErrCnt();
                     //フォルダ名を取得
-                    strDir = System.IO.Path.GetFileName(pstrCityDir);
-                    //
-                    strCityCode = strDir;
+                    strCityCode = System.IO.Path.GetFileName(pstrCityDir);
                     // A folder whose name isn't a known city code is only listed in the exception
                     // log. Nothing in it is checked and no count row is written.
-                    if (objCityDict.ContainsKey(strDir) != true)
+                    if (objCityDict.ContainsKey(strCityCode) != true)
                     {
-                        WriteLineLog(swExceptionLogStream, string.Format("{0}：不明な市区町村です。", strDir));
+                        WriteLineLog(swExceptionLogStream, string.Format("{0}：不明な市区町村です。", strCityCode));
                     }
                     else
                     {
-                        objLogInfo = objCityDict[strDir];
+                        objLogInfo = objCityDict[strCityCode];
 
                         bCancel = this.IsCancel();
                         if (bCancel)
