@@ -1175,7 +1175,7 @@ namespace RsnKChk
             // count mismatch stop further checks; a failed area test does not.
             string strPath;
             string strFile;
-            bool bPath = false;
+            bool bNoFile = false;
             MapShape.AmShape clsShape = null;
             DataTable dt = null;
             MapShape.ShapePolyLines clsPolyLines = null;
@@ -1192,27 +1192,27 @@ namespace RsnKChk
             // counted. Example: missing .SHX and .DBF returns 2.
             if (!File.Exists(strPath))
             {
-                bPath = true;
+                bNoFile = true;
                 WriteLineLog(sw, string.Format("{0}.SHPファイルが存在しません。", strName));
                 nErrCnt++;
             }
             strPath = string.Format("{0}\\{1}.SHX", strFolder, strName);
             if (!File.Exists(strPath))
             {
-                bPath = true;
+                bNoFile = true;
                 WriteLineLog(sw, string.Format("{0}.SHXファイルが存在しません。", strName));
                 nErrCnt++;
             }
             strPath = string.Format("{0}\\{1}.DBF", strFolder, strName);
             if (!File.Exists(strPath))
             {
-                bPath = true;
+                bNoFile = true;
                 WriteLineLog(sw, string.Format("{0}.DBFファイルが存在しません。", strName));
                 nErrCnt++;
             }
 
             //いずれかのﾌｧｲﾙが存在しなかったら終了
-            if (bPath)
+            if (bNoFile)
             {
                 return nErrCnt;
             }
@@ -1380,7 +1380,7 @@ namespace RsnKChk
             string strFile;
             FileStream fs = null;
             StreamWriter sw = null;
-            bool bPath = false;
+            bool bNoFile = false;
             MapShape.AmShape clsShape = null;
             DataTable dt = null;
             MapShape.ShapePolyLines clsPolyLines = null;
@@ -1400,24 +1400,24 @@ namespace RsnKChk
             strPath = string.Format("{0}\\ROSN_LIN.SHP", strFolder);
             if (!File.Exists(strPath))
             {
-                bPath = true;
+                bNoFile = true;
                 WriteLineLog(sw, "ROSN_LIN.SHPファイルが存在しません。");
             }
             strPath = string.Format("{0}\\ROSN_LIN.SHX", strFolder);
             if (!File.Exists(strPath))
             {
-                bPath = true;
+                bNoFile = true;
                 WriteLineLog(sw, "ROSN_LIN.SHXファイルが存在しません。");
             }
             strPath = string.Format("{0}\\ROSN_LIN.DBF", strFolder);
             if (!File.Exists(strPath))
             {
-                bPath = true;
+                bNoFile = true;
                 WriteLineLog(sw, "ROSN_LIN.DBFファイルが存在しません。");
             }
 
             //いずれかのﾌｧｲﾙが存在しなかったら終了
-            if (bPath)
+            if (bNoFile)
             {
                 sw.Flush();
                 sw.Close();
@@ -1515,7 +1515,7 @@ namespace RsnKChk
             string strFile;
             FileStream fs = null;
             StreamWriter sw = null;
-            bool bPath = false;
+            bool bNoFile = false;
             MapShape.AmShape clsShape = null;
             DataTable dt = null;
             MapShape.ShapePoints clsPoints = null;
@@ -1535,24 +1535,24 @@ namespace RsnKChk
             strPath = string.Format("{0}\\ROSN_SYM.SHP", strFolder);
             if (!File.Exists(strPath))
             {
-                bPath = true;
+                bNoFile = true;
                 WriteLineLog(sw, "ROSN_SYM.SHPファイルが存在しません。");
             }
             strPath = string.Format("{0}\\ROSN_SYM.SHX", strFolder);
             if (!File.Exists(strPath))
             {
-                bPath = true;
+                bNoFile = true;
                 WriteLineLog(sw, "ROSN_SYM.SHXファイルが存在しません。");
             }
             strPath = string.Format("{0}\\ROSN_SYM.DBF", strFolder);
             if (!File.Exists(strPath))
             {
-                bPath = true;
+                bNoFile = true;
                 WriteLineLog(sw, "ROSN_SYM.DBFファイルが存在しません。");
             }
 
             //いずれかのﾌｧｲﾙが存在しなかったら終了
-            if (bPath)
+            if (bNoFile)
             {
                 sw.Flush();
                 sw.Close();
@@ -1649,7 +1649,7 @@ namespace RsnKChk
             string strFile;
             FileStream fs = null;
             StreamWriter sw = null;
-            bool bPath = false;
+            bool bNoFile = false;
             MapShape.AmShape clsShape = null;
             DataTable dt = null;
             MapShape.ShapePolyLines clsPolyLines = null;
@@ -1669,24 +1669,24 @@ namespace RsnKChk
             strPath = string.Format("{0}\\ROSN_ANN.SHP", strFolder);
             if (!File.Exists(strPath))
             {
-                bPath = true;
+                bNoFile = true;
                 WriteLineLog(sw, "ROSN_ANN.SHPファイルが存在しません。");
             }
             strPath = string.Format("{0}\\ROSN_ANN.SHX", strFolder);
             if (!File.Exists(strPath))
             {
-                bPath = true;
+                bNoFile = true;
                 WriteLineLog(sw, "ROSN_ANN.SHXファイルが存在しません。");
             }
             strPath = string.Format("{0}\\ROSN_ANN.DBF", strFolder);
             if (!File.Exists(strPath))
             {
-                bPath = true;
+                bNoFile = true;
                 WriteLineLog(sw, "ROSN_ANN.DBFファイルが存在しません。");
             }
 
             //いずれかのﾌｧｲﾙが存在しなかったら終了
-            if (bPath)
+            if (bNoFile)
             {
                 sw.Flush();
                 sw.Close();
